@@ -53,7 +53,11 @@ public static class Program
                     return Results.Json(fault, statusCode: StatusCodes.Status409Conflict);
                 }
 
-                if (index >= 0)
+                if (entry.Operation == EntityState.Deleted)
+                {
+                    next.RemoveAt(index);
+                }
+                else if (index >= 0)
                 {
                     next[index] = category;
                 }

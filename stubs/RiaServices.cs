@@ -16,7 +16,7 @@ namespace System.ServiceModel.DomainServices.Client;
 
 public sealed class RoundtripOriginalAttribute : Attribute { }
 
-public enum EntityState { Detached, Unmodified, Modified, New }
+public enum EntityState { Detached, Unmodified, Modified, New, Deleted }
 
 public enum EntitySetOperations { All }
 
@@ -58,6 +58,10 @@ public abstract class Entity : INotifyPropertyChanged
 
 public sealed class EntitySet<T> : Collection<T> where T : Entity
 {
+    private readonly List<Entity> deleted;
+
+    internal EntitySet(List<Entity> deleted) => this.deleted = deleted;
+
     /// <summary>Attaches loaded entities; where the identity is already in the set, the current one stays.</summary>
     internal void Attach(IEnumerable<T> entities)
     {
@@ -79,6 +83,18 @@ public sealed class EntitySet<T> : Collection<T> where T : Entity
         base.InsertItem(index, entity);
     }
 
+    protected override void RemoveItem(int index)
+    {
+        var entity = this[index];
+        entity.EntityState = entity.EntityState == EntityState.New ? EntityState.Detached : EntityState.Deleted;
+        if (entity.EntityState == EntityState.Deleted)
+        {
+            this.deleted.Add(entity);
+        }
+
+        base.RemoveItem(index);
+    }
+
     private bool Holds(T entity) => this.Any(e => e.GetIdentity().Equals(entity.GetIdentity()));
 }
 
@@ -86,9 +102,11 @@ public abstract class EntityContainer
 {
     internal List<IEnumerable<Entity>> Sets { get; } = new List<IEnumerable<Entity>>();
 
+    internal List<Entity> Deleted { get; } = new List<Entity>();
+
     public EntitySet<T> GetEntitySet<T>() where T : Entity => this.Sets.OfType<EntitySet<T>>().Single();
 
-    protected void CreateEntitySet<T>(EntitySetOperations operations) where T : Entity => this.Sets.Add(new EntitySet<T>());
+    protected void CreateEntitySet<T>(EntitySetOperations operations) where T : Entity => this.Sets.Add(new EntitySet<T>(this.Deleted));
 }
 
 public sealed class EntityQuery<T> where T : Entity
@@ -161,16 +179,18 @@ public abstract class DomainContext
     }
 
     /// <summary>
-    /// Sends every new and modified entity as one change set; once the service accepts it they are
-    /// unmodified, else they stay pending. Completed gets the service's error, if any.
+    /// Sends every new, modified and deleted entity as one change set; once the service accepts it they
+    /// are unmodified (deleted ones detached), else they stay pending. Completed gets the service's error, if any.
     /// </summary>
     public void SubmitChanges(Action<Exception> completed)
     {
-        var changes = this.EntityContainer.Sets.SelectMany(set => set).Where(e => e.EntityState != EntityState.Unmodified).ToList();
+        var changes = this.EntityContainer.Sets.SelectMany(set => set).Where(e => e.EntityState != EntityState.Unmodified)
+            .Concat(this.EntityContainer.Deleted).ToList();
         try
         {
             this.domainClient.Invoke("SubmitChanges", changes.Select(e => new ChangeSetEntry { Operation = e.EntityState, Entity = e }).ToList());
-            changes.ForEach(e => e.EntityState = EntityState.Unmodified);
+            changes.ForEach(e => e.EntityState = e.EntityState == EntityState.Deleted ? EntityState.Detached : EntityState.Unmodified);
+            this.EntityContainer.Deleted.Clear();
         }
         catch (InvalidOperationException e)
         {

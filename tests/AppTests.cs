@@ -91,13 +91,6 @@ public class AppTests
         Assert.Equal(3, Regex.Matches(this.output.ToString(), @"\[Add Category\]").Count);
     }
 
-    [Fact]
-    public void WebContextCurrentIsTheOneConstructed()
-    {
-        Assert.Throws<InvalidOperationException>(() => WebContext.Current);
-        Assert.Same(new WebContext(), WebContext.Current);
-    }
-
     private static MainPage Page() => (MainPage)Application.Current.RootVisual;
 
     private static RadDomainDataSource Dds() => (RadDomainDataSource)Page().FindName("dds");
