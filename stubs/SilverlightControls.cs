@@ -39,6 +39,6 @@ namespace System.Windows.Browser
 }
 
 // App.xaml.cs imports these namespaces; nothing in them is called.
-namespace System.Windows.Ink { public class Stroke { } }
+namespace System.Windows.Ink { }
 
-namespace System.Windows.Media.Animation { public class Storyboard { } }
+namespace System.Windows.Media.Animation { }
