@@ -30,11 +30,11 @@ namespace SilverlightApplication1
             var categoryCollection = (ICollection<Category>)(dds.DataView.SourceCollection
                                       as Telerik.Windows.Data.QueryableDomainServiceCollectionView<Category>).SourceCollection;
 
-            // The callback form is used so the message appears only after the server has answered
-            // the submit.
             categoryCollection.Add(c);
 
             // Test RadDomainDataSourceExtensions
+            // The callback form is used so the message appears only after the server has answered
+            // the submit.
             dds.SubmitChangesWithCallback((rdds, args) =>
              {
                  MessageBox.Show("SubmittedChanges!");
